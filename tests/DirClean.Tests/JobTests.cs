@@ -104,6 +104,21 @@ namespace DirClean.Tests
 		}
 
 		[Fact]
+		public void ConfirmEachDeleteDeletesOnYAndKeepsOnN()
+		{
+			string dir = Tree("a", "b", "d/file.txt");
+			string output = RunIn(Path.GetTempPath(), "yn", "-i", dir, "-r", "-p", "-d");
+			string a = Path.Combine(dir, "a"), b = Path.Combine(dir, "b");
+			// The folders are asked about in the order they were found.
+			bool aFirst = output.IndexOf(a + " Sure (y/n)? ") < output.IndexOf(b + " Sure (y/n)? ");
+			string yes = aFirst ? a : b, no = aFirst ? b : a;
+			Assert.Contains(yes + " Sure (y/n)?  DELETED", output);
+			Assert.Contains(no + " Sure (y/n)? \n", output);
+			Assert.False(Directory.Exists(yes));
+			Assert.True(Directory.Exists(no) && File.Exists(Path.Combine(dir, "d/file.txt")));
+		}
+
+		[Fact]
 		public void FolderWithOnlyHiddenFilesCountsAsEmptyOnlyWithE()
 		{
 			string dir = Tree("h/.hidden", "v/file.txt");
