@@ -30,7 +30,7 @@ namespace DirClean
 			}
 			else
 			{
-				CheckFolders(_initialDir, true);
+				CheckFolders(Path.TrimEndingDirectorySeparator(Path.GetFullPath(_initialDir)), true);
 				if (_logToConsole || _confirmEachDelete)
 				{
 					WriteConsoleMessage("\nThe following directories are empty");

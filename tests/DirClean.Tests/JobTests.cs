@@ -81,6 +81,13 @@ namespace DirClean.Tests
 		}
 
 		[Fact]
+		public void RelativeStartFolderListsOnlyTheEmptyFolder()
+		{
+			string parent = Tree("t/a", "t/e/f/file.txt");
+			Assert.Equal(new[] { Path.Combine(parent, "t/a") }, Listed(RunIn(parent, "", "-i", "t", "-r", "-c")));
+		}
+
+		[Fact]
 		public void StartFolderAloneIsListedOnlyWhenEmpty()
 		{
 			Assert.Equal(new[] { "None found!" }, Listed(Run("-i", Sample(), "-c")));
