@@ -190,7 +190,17 @@ namespace DirClean
 				}
 			}
 			catch
-			{ }
+			{
+				// A folder that can't be scanned may hold files: its parents are not empty.
+				if (!start)
+				{
+					GetParents(path);
+					foreach (string str in _parents)
+					{
+						_empties.Remove(str);
+					}
+				}
+			}
 		}
 		
 		private static void GetParents(string path)

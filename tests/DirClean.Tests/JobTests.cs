@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Xunit;
 
 namespace DirClean.Tests
@@ -58,6 +60,13 @@ namespace DirClean.Tests
 
 		private static string Sample() => Tree("a", "b/c", "d/file.txt", "e/f/file.txt");
 
+		[DllImport("libc")]
+		private static extern int rename(byte[] from, byte[] to);
+
+		// Renames a folder to a Latin-1 name ending in 0xE9, which .NET can't read back by the name it gives it.
+		private static void RenameToLatin1(string from, string to) =>
+			Assert.Equal(0, rename(Encoding.UTF8.GetBytes(from + "\0"), Encoding.UTF8.GetBytes(to).Concat(new byte[] { 0xE9, 0 }).ToArray()));
+
 		// The folders that a -c run lists, one a line.
 		private static string[] Listed(string output) =>
 			output.Split('\n').Where(line => line.StartsWith("\t")).Select(line => line.Trim()).ToArray();
@@ -78,6 +87,11 @@ namespace DirClean.Tests
 			Assert.Contains("Press enter to quit...", output);
 			Assert.Equal(new[] { "a", "b", "b/c" }.Select(p => Path.Combine(dir, p)), Listed(output).OrderBy(p => p, StringComparer.Ordinal));
 			Assert.True(Directory.Exists(Path.Combine(dir, "a")) && Directory.Exists(Path.Combine(dir, "b/c")));
+
+			// A folder whose subfolder can't be scanned is not taken as empty.
+			dir = Tree("p/q/file.txt");
+			RenameToLatin1(Path.Combine(dir, "p/q"), Path.Combine(dir, "p/caf"));
+			Assert.Equal(new[] { "None found!" }, Listed(Run("-i", dir, "-r", "-c")));
 		}
 
 		[Fact]
