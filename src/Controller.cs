@@ -7,12 +7,12 @@ namespace DirClean
 	class Controller
 	{
 		private static string _initialDir = "";
-		private static bool _recursive = false;
-		private static bool _logToConsole = false;
-		private static bool _delete = false;
-		private static bool _hidden = false;
-		private static bool _confirmEachDelete = false;
-		private static bool _silent = false;
+		private static bool _recursive = Constants.DEFAULT_RECURSE;
+		private static bool _logToConsole = Constants.DEFAULT_CONSOLE;
+		private static bool _delete = Constants.DEFAULT_DELETE;
+		private static bool _hidden = Constants.DEFAULT_HIDDEN;
+		private static bool _confirmEachDelete = Constants.DEFAULT_CONFIRM_EACH_DELETE;
+		private static bool _silent = Constants.DEFAULT_SILENT;
 		private static ArrayList _empties = new ArrayList();
 		private static ArrayList _parents = new ArrayList();
 
