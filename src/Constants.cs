@@ -21,10 +21,6 @@ namespace DirClean
 		{
 		}
 
-		~Constants()
-		{
-		}
-
 		public static readonly string HELP_TEXT = "\nDirClean v1.0.1\n------------------------------------------------------------------\n\t-h\tDISPLAY HELP\n\t-i\tDIRECTORY TO START IN.\n\t-r\tRECURSE DIRECTORIES.\n\t-c\tLOG EMPTY DIRECTORIES TO CONSOLE.\n\t-p\tPROMPT TO CONFIRM EACH DELETE.\n\t-d\tDELETE EMPTY DIRECTORIES.\n\t-e\tTREAT DIRECTORIES WITH ONLY HIDDEN FILES AS EMPTY.\n\t-s\tSILENT, NO CONSOLE OUTPUT AND NO USER INTERACTION.\n\n\nEXAMPLE USAGE\n\n\tDIRCLEAN -i 'C:\\TEMP' -r -c -p -e -d\n";
 
 		public static readonly Option[] options = new Option[] 
