@@ -22,23 +22,23 @@ namespace DirClean
 
 		public static void EnableCharMode() 
 		{
-			IntPtr _stdIn;
-			int _mode = 0;
+			IntPtr stdIn;
+			int mode = 0;
 
-			_stdIn = GetStdHandle(STD_INPUT_HANDLE);
-			GetConsoleMode(_stdIn, ref _mode);
-			_mode &= ~(ENABLE_LINE_INPUT | ENABLE_ECHO_INPUT);
-			SetConsoleMode(_stdIn, _mode);
+			stdIn = GetStdHandle(STD_INPUT_HANDLE);
+			GetConsoleMode(stdIn, ref mode);
+			mode &= ~(ENABLE_LINE_INPUT | ENABLE_ECHO_INPUT);
+			SetConsoleMode(stdIn, mode);
 		}
 
 		public static void EnableLineMode() 
 		{
-			IntPtr _stdIn;
-			int _mode = 0;
-			_stdIn = GetStdHandle(STD_INPUT_HANDLE);
-			GetConsoleMode(_stdIn, ref _mode);
-			_mode |= ENABLE_LINE_INPUT | ENABLE_ECHO_INPUT;
-			SetConsoleMode(_stdIn, _mode);
+			IntPtr stdIn;
+			int mode = 0;
+			stdIn = GetStdHandle(STD_INPUT_HANDLE);
+			GetConsoleMode(stdIn, ref mode);
+			mode |= ENABLE_LINE_INPUT | ENABLE_ECHO_INPUT;
+			SetConsoleMode(stdIn, mode);
 		}
 	}
 }
