@@ -205,8 +205,7 @@ namespace DirClean
 		
 		private static void GetParents(string path)
 		{
-			DirectoryInfo dinfo = Directory.GetParent(path);
-			string p = dinfo.ToString();
+			string p = Directory.GetParent(path).ToString();
 			if (!_parents.Contains(p))
 			{
 				_parents.Add(p);
@@ -230,7 +229,7 @@ namespace DirClean
 					{
 						if (ValueIsRequired(args[i]))
 						{
-							if (((i+1) >= length))
+							if ((i+1) >= length)
 							{
 								WriteConsoleMessage(args[i] + " requires a value.");
 							}
